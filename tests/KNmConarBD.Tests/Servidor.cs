@@ -36,13 +36,13 @@ namespace KNmConarBD.Tests
         //Pierde las sesiones abiertas: cierra el servidor y lo abre de nuevo en el mismo puerto
         public void Reiniciar()
         {
-            Host.Close();
+            Host.Abort();
             Host = KNmConarServicio.Abrir(Puerto);
         }
 
         public void Dispose()
         {
-            Host.Close();
+            Host.Abort();
         }
     }
 
