@@ -48,9 +48,9 @@ namespace KNmConarWCF
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Llamada("ProgramLogin", pDataIN != null && pDataIN.Length > 0 ? pDataIN[0] : null, false);
-            pDataOUT = null;
             string lStUsuario = pDataIN != null && pDataIN.Length > 0 ? pDataIN[0] as string : null;
+            Llamada("ProgramLogin", lStUsuario, false);
+            pDataOUT = null;
             if (string.IsNullOrEmpty(lStUsuario))
             {
                 pStError = "Usuario vacio: indique el usuario";
