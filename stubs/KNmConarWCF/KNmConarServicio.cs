@@ -104,11 +104,7 @@ namespace KNmConarWCF
         public void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object[] pDataOUT)
         {
             Llamada("BuscarPathProgramaArreglo", pArrPrograma);
-            pDataOUT = new object[pArrPrograma.Length + 3];
-            pArrPrograma.CopyTo(pDataOUT, 0);
-            pDataOUT[pArrPrograma.Length] = pStParams;
-            pDataOUT[pArrPrograma.Length + 1] = pStTipUsua;
-            pDataOUT[pArrPrograma.Length + 2] = pStCodUsua;
+            pDataOUT = pArrPrograma.Concat(new object[] { pStParams, pStTipUsua, pStCodUsua }).ToArray();
         }
 
         public DateTime BuscarFechaServidor()
