@@ -325,17 +325,17 @@ namespace KNmConarBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                // Lost connections and timeouts during login do not throw. They return 0, with 0
-                // as the output and the exception text as the error.
+                // Lost connections and timeouts during login do not throw. They return 1, as a
+                // failed login does, with 0 as the output and the exception text as the error.
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {

@@ -55,14 +55,14 @@ namespace KNmConarBD.Tests
         }
 
         [Fact]
-        public void ProgramLogin_devuelve_0_con_el_error()
+        public void ProgramLogin_devuelve_1_con_el_error()
         {
             using (KNmConar lObjConar = servidor.Conectar())
             {
                 servidor.Reiniciar();
                 Object lObjDataOUT;
                 String lStError;
-                Assert.Equal(0, lObjConar.ProgramLogin(new Object[] { "ana", "" }, out lObjDataOUT, out lStError));
+                Assert.Equal(1, lObjConar.ProgramLogin(new Object[] { "ana", "" }, out lObjDataOUT, out lStError));
                 Assert.Equal(0, lObjDataOUT);
                 Assert.NotEmpty(lStError);
             }
