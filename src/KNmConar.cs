@@ -93,14 +93,12 @@ namespace KNmConarBD
                 else
                     return lObjResultado;
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
+                // The server may have applied the delta already, so it is not sent again. The
+                // session is rebuilt for the next call.
                 InicializaServer();
-                lObjResultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (lObjResultado == null)
-                    return DBNull.Value;
-                else
-                    return lObjResultado;
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {

@@ -27,6 +27,11 @@ namespace KNmConarBD.Tests
                 lObjConar.AS_ApplyUpdates("Perdida", "D", 0, out lnErrores, ref lObjOwner);
                 servidor.Reiniciar();
                 Assert.Equal("D", lObjConar.AS_GetRecords("Perdida", -1, out lnRecs, 0, "", ref lObjParams, ref lObjOwner));
+                //AS_ApplyUpdates ingresa de nuevo pero no reenvia el Delta
+                servidor.Reiniciar();
+                COMException e = Assert.Throws<COMException>(() => lObjConar.AS_ApplyUpdates("Perdida", "E", 0, out lnErrores, ref lObjOwner));
+                Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", e.Message);
+                Assert.Equal("D", lObjConar.AS_GetRecords("Perdida", -1, out lnRecs, 0, "", ref lObjParams, ref lObjOwner));
             }
             using (KNmConar lObjConar = servidor.Conectar())
             {
