@@ -59,7 +59,10 @@ namespace KNmConarBD
             g_valueA = valueA;
             g_valueB = valueB;
             ServiceWrapper<IKNmConarWCF> wrapper = new ServiceWrapper<IKNmConarWCF>(valueA, valueB);
-            // Every later call goes through this channel. Calling this method again replaces it.
+            // Every later call goes through this channel. Calling this method again aborts the
+            // old one and replaces it.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = wrapper.Channel;
         }
 
