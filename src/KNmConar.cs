@@ -1,6 +1,5 @@
 using KNmConarBD.ServiceReference;
 using System;
-using Microsoft.Win32;
 using System.ServiceModel;
 using System.Runtime.InteropServices;
 using KactusDiscovery;
