@@ -314,10 +314,10 @@ namespace KNmConarBD
                 // last passed in, even if that login failed.
                 g_data_in = p_data_in;
                 Object[] lObjDataIN = (Object[])p_data_in;
-                Object[] pDataOUT;
-                Int32 pnRes=com.ProgramLogin(lObjDataIN,out pDataOUT,out p_txtError);
-                p_data_out=pDataOUT;
-                return pnRes;
+                Object[] lObjDataOUT;
+                Int32 lnRes=com.ProgramLogin(lObjDataIN,out lObjDataOUT,out p_txtError);
+                p_data_out=lObjDataOUT;
+                return lnRes;
             }
             catch (FaultException e)
             {
@@ -356,14 +356,14 @@ namespace KNmConarBD
             else
                 lObjDataIN = (Object[])pDataIN;
 
-            Object[] lobjDataOUT;
+            Object[] lObjDataOUT;
 
-            Int32 pnRes;
+            Int32 lnRes;
             try
             {
-                pnRes = com.Generic(lObjDataIN,out lobjDataOUT);
-                pDataOUT = lobjDataOUT;
-                return pnRes;
+                lnRes = com.Generic(lObjDataIN,out lObjDataOUT);
+                pDataOUT = lObjDataOUT;
+                return lnRes;
             }
             catch (FaultException e)
             {
@@ -441,9 +441,9 @@ namespace KNmConarBD
             try
             {
                 object[] lArrPrograma = (Object[])pArrPrograma;
-                Object[] pObj;
-                com.BuscarPathProgramaArreglo(lArrPrograma, pStParams, pStTipUsua,pStCodUsua, out pObj);
-                pDataOUT = pObj;
+                Object[] lObjDataOUT;
+                com.BuscarPathProgramaArreglo(lArrPrograma, pStParams, pStTipUsua,pStCodUsua, out lObjDataOUT);
+                pDataOUT = lObjDataOUT;
             }
             catch (FaultException e)
             {
@@ -518,13 +518,13 @@ namespace KNmConarBD
         {
             Object[] lObjDataIN;
             Object[] lObjDataOUT;
-            Int32 pnRes;
+            Int32 lnRes;
             try
             {
                 lObjDataIN = (Object[])pDataIN;
-                pnRes = com.EjecutarSQL(lObjDataIN, out lObjDataOUT, out pStError);
+                lnRes = com.EjecutarSQL(lObjDataIN, out lObjDataOUT, out pStError);
                 pDataOUT = lObjDataOUT;
-                return pnRes;
+                return lnRes;
             }
             catch (FaultException e)
             {
@@ -536,17 +536,17 @@ namespace KNmConarBD
                 // The input is cast again because the retry runs outside the first try block's
                 // scope of work. An invalid cast here is not wrapped.
                 lObjDataIN = (Object[])pDataIN;
-                pnRes = com.EjecutarSQL(lObjDataIN, out lObjDataOUT, out pStError);
+                lnRes = com.EjecutarSQL(lObjDataIN, out lObjDataOUT, out pStError);
                 pDataOUT = lObjDataOUT;
-                return pnRes;
+                return lnRes;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
                 lObjDataIN = (Object[])pDataIN;
-                pnRes = com.EjecutarSQL(lObjDataIN, out lObjDataOUT, out pStError);
+                lnRes = com.EjecutarSQL(lObjDataIN, out lObjDataOUT, out pStError);
                 pDataOUT = lObjDataOUT;
-                return pnRes;
+                return lnRes;
             }
             catch (Exception e)
             {
