@@ -120,7 +120,7 @@ namespace KNmConarBD
             if (Params is System.DBNull)
                 Params = "";
             Object[] lObjParam;
-            if (Params is Object[] && !(Params is System.DBNull))
+            if (Params is Object[])
                 lObjParam = (Object[])Params;
             else
             {
@@ -387,11 +387,9 @@ namespace KNmConarBD
 
         public DateTime BuscarFechaServidor()
         {
-            DateTime fecha;
             try
             {
-                fecha = com.BuscarFechaServidor();
-                return fecha;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException e)
             {
@@ -468,8 +466,7 @@ namespace KNmConarBD
             try
             {
                 Object[] lDataIN = (Object[])pDataIN;
-                Int32 vRet = com.GenerarRMT(lDataIN);
-                return vRet;
+                return com.GenerarRMT(lDataIN);
             }
             catch (FaultException e)
             {
