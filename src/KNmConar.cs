@@ -32,8 +32,8 @@ namespace KNmConarBD
         /// </summary>
         private Object g_data_out;
         private String g_Txterror;
-        private String g_valueA;
-        private String g_valueB;
+        private String g_Servidor;
+        private String g_Servicio;
         //********
 
         public KNmConar()
@@ -45,7 +45,7 @@ namespace KNmConarBD
         {
             // Rebuilds the channel from the last endpoint values. Set_Appserver and ProgramLogin
             // must both have run once, or this replays nulls.
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_Servidor, g_Servicio);
             // A return of 1 from the replayed login is treated as failure, and the server's error
             // text is raised to the COM client.
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -55,8 +55,8 @@ namespace KNmConarBD
         public void Set_Appserver(String valueA, String valueB)
         {
             //Variables para servidor
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_Servidor = valueA;
+            g_Servicio = valueB;
             ServiceWrapper<IKNmConarWCF> wrapper = new ServiceWrapper<IKNmConarWCF>(valueA, valueB);
             // Every later call goes through this channel. Calling this method again aborts the
             // old one and replaces it.

@@ -8,16 +8,16 @@ using System.ServiceModel.Description;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens the channel to the service valueB on the application server valueA (host:port), over
-    /// net.tcp, which gives the session that the contract requires.
+    /// Opens the channel to the service pStServicio on the application server pStServidor
+    /// (host:port), over net.tcp, which gives the session that the contract requires.
     /// </summary>
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string pStServidor, string pStServicio)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + "/" + valueB);
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + pStServidor + "/" + pStServicio);
             KnownTypesBehavior.Apply(factory.Endpoint);
             Channel = factory.CreateChannel();
         }
