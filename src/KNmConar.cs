@@ -25,11 +25,11 @@ namespace KNmConarBD
 
         //********
         //Variables globales para emuladores WCF
-        private Object g_data_in;
         /// <summary>
         /// These fields keep the last endpoint and login input, so InicializaServer can rebuild the
         /// session after a failure.
         /// </summary>
+        private Object g_data_in;
         private Object g_data_out;
         private String g_Txterror;
         private String g_Servidor;
