@@ -8,7 +8,7 @@ namespace KNmConarBD.Tests
     public class KNmConarTests
     {
         private Servidor servidor;
-        private Object lObjOwner;
+        private Object gObjOwner;
 
         public KNmConarTests(Servidor servidor)
         {
@@ -39,8 +39,8 @@ namespace KNmConarBD.Tests
             {
                 Int32 lnErrores, lnRecs;
                 Object lObjParams = new Object[] { "p1" };
-                Assert.Equal(DBNull.Value, lObjConar.AS_ApplyUpdates("Registros", new Object[] { "C001", "Ana" }, 0, out lnErrores, ref lObjOwner));
-                Assert.Equal(new Object[] { "C001", "Ana" }, lObjConar.AS_GetRecords("Registros", -1, out lnRecs, 0, "", ref lObjParams, ref lObjOwner));
+                Assert.Equal(DBNull.Value, lObjConar.AS_ApplyUpdates("Registros", new Object[] { "C001", "Ana" }, 0, out lnErrores, ref gObjOwner));
+                Assert.Equal(new Object[] { "C001", "Ana" }, lObjConar.AS_GetRecords("Registros", -1, out lnRecs, 0, "", ref lObjParams, ref gObjOwner));
                 Assert.Equal(1, lnRecs);
                 Assert.Equal("", lObjParams);
             }
@@ -53,10 +53,10 @@ namespace KNmConarBD.Tests
             {
                 Int32 lnErrores, lnRecs;
                 Object lObjParams = new Object[] { "p1", 2 };
-                lObjConar.AS_ApplyUpdates("Nombres", "D", 0, out lnErrores, ref lObjOwner);
-                lObjConar.AS_GetRecords("Nombres", -1, out lnRecs, 0, null, ref lObjParams, ref lObjOwner);
+                lObjConar.AS_ApplyUpdates("Nombres", "D", 0, out lnErrores, ref gObjOwner);
+                lObjConar.AS_GetRecords("Nombres", -1, out lnRecs, 0, null, ref lObjParams, ref gObjOwner);
                 Assert.Contains("Nombres", (Object[])lObjConar.AS_GetProviderNames());
-                Assert.Equal(new Object[] { "p1", 2 }, lObjConar.AS_GetParams("Nombres", ref lObjOwner));
+                Assert.Equal(new Object[] { "p1", 2 }, lObjConar.AS_GetParams("Nombres", ref gObjOwner));
             }
         }
 
@@ -65,7 +65,7 @@ namespace KNmConarBD.Tests
         {
             using (KNmConar lObjConar = servidor.Conectar())
             {
-                Assert.Equal("fila", lObjConar.AS_RowRequest("Filas", "fila", 1, ref lObjOwner));
+                Assert.Equal("fila", lObjConar.AS_RowRequest("Filas", "fila", 1, ref gObjOwner));
                 Assert.Equal(new Object[] { "a", 1 }, lObjConar.AS_DataRequest("Filas", new Object[] { "a", 1 }));
             }
         }
@@ -76,9 +76,9 @@ namespace KNmConarBD.Tests
             using (KNmConar lObjConar = servidor.Conectar())
             {
                 Object lObjParams = new Object[] { 5 };
-                lObjConar.AS_Execute("Ejecutar", "UPDATE", ref lObjParams, ref lObjOwner);
-                Assert.Equal(new Object[] { 5 }, lObjConar.AS_GetParams("Ejecutar", ref lObjOwner));
-                COMException e = Assert.Throws<COMException>(() => lObjConar.AS_Execute("Ejecutar", "", ref lObjParams, ref lObjOwner));
+                lObjConar.AS_Execute("Ejecutar", "UPDATE", ref lObjParams, ref gObjOwner);
+                Assert.Equal(new Object[] { 5 }, lObjConar.AS_GetParams("Ejecutar", ref gObjOwner));
+                COMException e = Assert.Throws<COMException>(() => lObjConar.AS_Execute("Ejecutar", "", ref lObjParams, ref gObjOwner));
                 Assert.Equal("CommandText vacio", e.Message);
             }
         }
@@ -128,10 +128,10 @@ namespace KNmConarBD.Tests
             {
                 Int32 lnErrores, lnRecs;
                 Object lObjParams = DBNull.Value, lObjDataOUT;
-                lObjConar.AS_ApplyUpdates("Nulos", "D", 0, out lnErrores, ref lObjOwner);
-                lObjConar.AS_GetRecords("Nulos", -1, out lnRecs, 0, null, ref lObjParams, ref lObjOwner);
+                lObjConar.AS_ApplyUpdates("Nulos", "D", 0, out lnErrores, ref gObjOwner);
+                lObjConar.AS_GetRecords("Nulos", -1, out lnRecs, 0, null, ref lObjParams, ref gObjOwner);
                 Assert.Equal("", lObjParams);
-                Assert.Equal(new Object[] { "" }, lObjConar.AS_GetParams("Nulos", ref lObjOwner));
+                Assert.Equal(new Object[] { "" }, lObjConar.AS_GetParams("Nulos", ref gObjOwner));
                 Assert.Equal(new Object[] { "" }, lObjConar.AS_DataRequest("Nulos", DBNull.Value));
                 lObjConar.Generic(DBNull.Value, out lObjDataOUT);
                 Assert.Equal(new Object[] { "" }, lObjDataOUT);
@@ -151,7 +151,7 @@ namespace KNmConarBD.Tests
             {
                 Int32 lnRecs;
                 Object lObjParams = "";
-                COMException e = Assert.Throws<COMException>(() => lObjConar.AS_GetRecords("Nunca", -1, out lnRecs, 0, "", ref lObjParams, ref lObjOwner));
+                COMException e = Assert.Throws<COMException>(() => lObjConar.AS_GetRecords("Nunca", -1, out lnRecs, 0, "", ref lObjParams, ref gObjOwner));
                 Assert.Equal("Proveedor desconocido: Nunca", e.Message);
             }
         }

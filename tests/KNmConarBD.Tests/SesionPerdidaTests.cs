@@ -9,7 +9,7 @@ namespace KNmConarBD.Tests
     public class SesionPerdidaTests
     {
         private Servidor servidor;
-        private Object lObjOwner;
+        private Object gObjOwner;
 
         public SesionPerdidaTests(Servidor servidor)
         {
@@ -24,14 +24,14 @@ namespace KNmConarBD.Tests
             String lStError;
             using (KNmConar lObjConar = servidor.Conectar())
             {
-                lObjConar.AS_ApplyUpdates("Perdida", "D", 0, out lnErrores, ref lObjOwner);
+                lObjConar.AS_ApplyUpdates("Perdida", "D", 0, out lnErrores, ref gObjOwner);
                 servidor.Reiniciar();
-                Assert.Equal("D", lObjConar.AS_GetRecords("Perdida", -1, out lnRecs, 0, "", ref lObjParams, ref lObjOwner));
+                Assert.Equal("D", lObjConar.AS_GetRecords("Perdida", -1, out lnRecs, 0, "", ref lObjParams, ref gObjOwner));
                 //AS_ApplyUpdates ingresa de nuevo pero no reenvia el Delta
                 servidor.Reiniciar();
-                COMException e = Assert.Throws<COMException>(() => lObjConar.AS_ApplyUpdates("Perdida", "E", 0, out lnErrores, ref lObjOwner));
+                COMException e = Assert.Throws<COMException>(() => lObjConar.AS_ApplyUpdates("Perdida", "E", 0, out lnErrores, ref gObjOwner));
                 Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", e.Message);
-                Assert.Equal("D", lObjConar.AS_GetRecords("Perdida", -1, out lnRecs, 0, "", ref lObjParams, ref lObjOwner));
+                Assert.Equal("D", lObjConar.AS_GetRecords("Perdida", -1, out lnRecs, 0, "", ref lObjParams, ref gObjOwner));
             }
             using (KNmConar lObjConar = servidor.Conectar())
             {
@@ -54,7 +54,7 @@ namespace KNmConarBD.Tests
             using (KNmConar lObjConar = servidor.Conectar())
             {
                 servidor.Reiniciar();
-                COMException e = Assert.Throws<COMException>(() => lObjConar.AS_Execute("Perdida", "UPDATE", ref lObjParams, ref lObjOwner));
+                COMException e = Assert.Throws<COMException>(() => lObjConar.AS_Execute("Perdida", "UPDATE", ref lObjParams, ref gObjOwner));
                 Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", e.Message);
             }
         }
@@ -82,7 +82,7 @@ namespace KNmConarBD.Tests
             String lStError;
             Assert.Equal(1, lObjConar.ProgramLogin(new Object[] { "" }, out lObjDataOUT, out lStError));
             servidor.Reiniciar();
-            COMException e = Assert.Throws<COMException>(() => lObjConar.AS_GetRecords("Perdida", -1, out lnRecs, 0, "", ref lObjParams, ref lObjOwner));
+            COMException e = Assert.Throws<COMException>(() => lObjConar.AS_GetRecords("Perdida", -1, out lnRecs, 0, "", ref lObjParams, ref gObjOwner));
             Assert.Equal("Usuario vacio: indique el usuario", e.Message);
             lObjConar.Dispose();
         }
